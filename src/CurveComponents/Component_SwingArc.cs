@@ -57,8 +57,8 @@ namespace CurveComponents
       }
 
       double r0 = 0.0;
-      // Index 1 here is the plane input, not the radius.
-      if (!DA.GetData(1, out r0))
+      // The radius is input 2; input 1 is the optional plane.
+      if (!DA.GetData(2, out r0))
         return;
       // A negative radius is taken as its size.
       if (r0 < 0)
@@ -71,7 +71,7 @@ namespace CurveComponents
 
       GH_Plane plane = null;
       // The plane is read but not used further.
-      DA.GetData(2, out plane);
+      DA.GetData(1, out plane);
 
       List<OnSphere> spheres = BaseSpheres(plist, r0);
       DA.SetDataList(2, spheres);
