@@ -1,6 +1,7 @@
 // The host's part: loads the plug-in's objects and solves a definition file (shared/DESIGN.md).
 //   Example list                      prints every object of the plug-in
 //   Example run FILE [--save OUT]     solves FILE, prints outputs, messages and previews
+//   Example canvas FILE ID ...        shows one object on the canvas (see Canvas.cs)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,6 +31,7 @@ namespace Example
     {
       System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
       if (args.Length >= 1 && args[0] == "list") { List(Console.Out); return 0; }
+      if (args.Length >= 1 && args[0] == "canvas") return CanvasCommand.Main(args);
       if (args.Length >= 2 && args[0] == "run")
       {
         string save = null;

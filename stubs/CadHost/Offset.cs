@@ -1,4 +1,4 @@
-// Stand-in for the CAD host: planar curve offsets with corner styles, and offsets on surfaces.
+// Stand-in for the CAD host: planar curve offsets with corner styles.
 using System;
 using RMA.OpenNURBS;
 
@@ -11,9 +11,6 @@ namespace RMA.Rhino
     /// 1 sharp, 2 round, 3 smooth, 4 chamfer.
     /// </summary>
     public static bool RhinoOffsetCurve(IOnCurve curve, On3dVector normal, On3dPoint origin, double distance, out OnCurve[] output, double tolerance, double angle_tolerance, int corner_style)
-    { throw new NotImplementedException(); }
-
-    public static IRhinoCommand.result RhinoOffsetCurveOnSrf(IOnCurve curve, IOnBrep brep, int face_index, double distance, double tolerance, out OnCurve[] output)
     { throw new NotImplementedException(); }
   }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host: point containment in planar closed curves and in BReps, curve/BRep
+// Stand-in for the CAD host: point containment in BReps, curve/BRep
 // intersection and projection of curves onto BReps.
 using System;
 using RMA.OpenNURBS;
@@ -7,10 +7,6 @@ namespace RMA.Rhino
 {
   public static partial class RhUtil
   {
-    /// <summary>0 outside, 1 inside, 2 on the curve (within the tolerance), after projecting onto the plane.</summary>
-    public static int RhinoPointInPlanarClosedCurve(On3dPoint point, IOnCurve curve, IOnPlane plane, double tolerance)
-    { throw new NotImplementedException(); }
-
     public static bool RhinoCurveBrepIntersect(IOnCurve curve, IOnBrep brep, double tolerance, out OnCurve[] overlap_curves, out On3dPointArray intersection_points)
     { throw new NotImplementedException(); }
 

@@ -29,10 +29,9 @@ namespace RMA.OpenNURBS
     public void Append(OnX_EVENT e) { m_a.Add(e); }
   }
 
-  static class CurveIntersect
+  static partial class CurveIntersect
   {
     internal static int CurveCurve(OnCurve a, OnCurve b, ArrayOnX_EVENT events, double tolerance) { throw new NotImplementedException(); }
     internal static int Self(OnCurve a, ArrayOnX_EVENT events, double tolerance) { throw new NotImplementedException(); }
-    internal static int CurveSurface(OnCurve a, OnSurface s, ArrayOnX_EVENT events, double tolerance) { throw new NotImplementedException(); }
   }
 }

@@ -1,0 +1,14 @@
+// The host's canvas for the example: shows one object of a definition on the canvas stand-in.
+using System;
+
+namespace Example
+{
+  public static class CanvasCommand
+  {
+    public static int Main(string[] args)
+    {
+      Console.Error.WriteLine("usage: Example canvas FILE ID ...");
+      return 2;
+    }
+  }
+}
