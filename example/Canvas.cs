@@ -5,7 +5,7 @@ namespace Example
 {
   public static class CanvasCommand
   {
-    public static int Main(string[] args)
+    public static int Show(string[] args)
     {
       Console.Error.WriteLine("usage: Example canvas FILE ID ...");
       return 2;

@@ -31,7 +31,7 @@ namespace Example
     {
       System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
       if (args.Length >= 1 && args[0] == "list") { List(Console.Out); return 0; }
-      if (args.Length >= 1 && args[0] == "canvas") return CanvasCommand.Main(args);
+      if (args.Length >= 1 && args[0] == "canvas") return CanvasCommand.Show(args);
       if (args.Length >= 2 && args[0] == "run")
       {
         string save = null;
