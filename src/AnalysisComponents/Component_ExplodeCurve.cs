@@ -164,8 +164,8 @@ namespace AnalysisComponents
                 double t = start;
                 int cnt = L.Count;
 
-                // Splits only at C0 breaks (kinks and gaps); tangent-continuous spans stay whole.
-                while (nurbs.GetNextDiscontinuity(IOn.continuity.C0_continuous, start, end, ref t))
+                // Splits only at C1 breaks (kinks and gaps); tangent-continuous spans stay whole.
+                while (nurbs.GetNextDiscontinuity(IOn.continuity.C1_continuous, start, end, ref t))
                 {
                     OnInterval domain = new OnInterval(start, t);
                     // Zero-length spans at repeated break parameters are skipped, but start still
