@@ -13,14 +13,11 @@ namespace Tests
       Example.Program.Run(lines, w, null);
       return new List<string>(w.ToString().Replace("\r", "").Split('\n'));
     }
-  }
 
-  public class PrimitiveJobs
-  {
-    [Fact]
-    public void Line()
+    /// <summary>Asserts that every expected line is among the output lines.</summary>
+    public static void Has(List<string> output, params string[] expected)
     {
-      Assert.Contains("ln.L = line (0,0,0) to (3,4,0) length 5", Host.Run("ln = Component_Line A=0,0,0 B=3,4,0"));
+      foreach (string e in expected) Assert.Contains(e, output);
     }
   }
 }
