@@ -114,10 +114,12 @@ namespace Tests
     public void Explode()
     {
       Has(Host.Run("pl = Component_Polyline V=0,0,0;1,0,0;1,1,0;0,1,0", "e = Component_ExplodeCurve C=pl.Pl",
-          "r = Component_Rectangle X=3 Y=2 R=0.5", "f = Component_ExplodeCurve C=r.R R=false"),
+          "r = Component_Rectangle X=3 Y=2 R=0.5", "f = Component_ExplodeCurve C=r.R R=false",
+          "kc = Component_KinkyCurve V=0,0,0;1,0.1,0;2,0,0;2,1,0;2.1,2,0 A=0.3", "n = Component_SubCurve C=kc.C D=0/5", "g = Component_ExplodeCurve C=n.C"),
         "e.S = line (0,0,0) to (1,0,0) length 1 domain 0 to 1; line (1,0,0) to (1,1,0) length 1 domain 0 to 1; line (1,1,0) to (0,1,0) length 1 domain 0 to 1",
         "e.V = (0,0,0); (1,0,0); (1,1,0); (0,1,0)",
-        "f.V = (-1,-1,0); (1,-1,0); (1.5,-0.5,0); (1.5,0.5,0); (1,1,0); (-1,1,0); (-1.5,0.5,0); (-1.5,-0.5,0); (-1,-1,0)");
+        "f.V = (-1,-1,0); (1,-1,0); (1.5,-0.5,0); (1.5,0.5,0); (1,1,0); (-1,1,0); (-1.5,0.5,0); (-1.5,-0.5,0); (-1,-1,0)",
+        "g.V = (0,0,0); (2,0,0); (2.1,2,0)");
     }
 
     [Fact]
