@@ -308,6 +308,7 @@ namespace RMA.OpenNURBS
     {
       OnInterval d = Domain();
       List<On3dPoint> pts = SamplesOver(d.Min(), d.Max()).Select(PointAt).ToList();
+      if (IsClosed()) pts.RemoveAt(pts.Count - 1);
       OnPlane fit;
       if (!PlaneFit.Fit(pts, out fit)) return false;
       foreach (On3dPoint p in pts) if (fit.DistanceTo(p) > tolerance) return false;

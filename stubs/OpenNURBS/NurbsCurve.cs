@@ -264,8 +264,8 @@ namespace RMA.OpenNURBS
       if (p < 2 || n < 2 * p) return false;
       for (int i = 0; i < p; i++)
         for (int c = 0; c < 4; c++) if (Math.Abs(CV[i][c] - CV[n - p + i][c]) > 1e-12 * Math.Max(1.0, Math.Abs(CV[i][c]))) return false;
-      // The knot spacing must wrap around too.
-      for (int i = 0; i < 2 * p; i++)
+      // The knot spacing must wrap around too (the extra end knots of U take no part).
+      for (int i = 1; i < 2 * p - 1; i++)
         if (Math.Abs((U[i + 1] - U[i]) - (U[n - p + i + 1] - U[n - p + i])) > 1e-12 * Math.Max(1.0, Math.Abs(U[i]))) return false;
       return U[p] < U[p + 1] || U[n - 1] < U[n];
     }
