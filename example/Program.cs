@@ -147,6 +147,13 @@ namespace Example
       catch (Exception ex) { o.WriteLine(d.Id + " error: archive could not be read: " + ex.Message); }
       IGH_StateAwareObject s = d.Object as IGH_StateAwareObject;
       if (state != null && s != null) s.LoadState(state);
+      Messages(d, o);
+    }
+
+    static void Messages(Definition d, TextWriter o)
+    {
+      foreach (KeyValuePair<GH_RuntimeMessageLevel, string> m in d.Object.RuntimeMessages)
+        o.WriteLine(d.Id + " " + m.Key.ToString().ToLowerInvariant() + ": " + m.Value);
     }
 
     static IGH_Param Output(GH_ActiveObject obj, string key)
@@ -242,8 +249,7 @@ namespace Example
         p.CollectData();
         outs = new List<IGH_Param> { p };
       }
-      foreach (KeyValuePair<GH_RuntimeMessageLevel, string> m in d.Object.RuntimeMessages)
-        o.WriteLine(d.Id + " " + m.Key.ToString().ToLowerInvariant() + ": " + m.Value);
+      Messages(d, o);
       if (!solved) { o.WriteLine(d.Id + ": not solved"); return; }
       PrintOutputs(d.Id, outs, o);
     }
@@ -267,7 +273,7 @@ namespace Example
       foreach (string s in conduit.Drawn) o.WriteLine(d.Id + " preview: " + s);
     }
 
-    static string Save(Definition d)
+    public static string Save(Definition d)
     {
       StringBuilder sb = new StringBuilder(d.Id + " = " + d.ClassName);
       foreach (KeyValuePair<string, string> kv in d.Inputs) sb.Append(" " + kv.Key + "=" + kv.Value);
