@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -15,20 +14,6 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>A canvas not shown. Controls need a display under Mono; without one the tests start a private Xvfb.</summary>
-  static class Screen
-  {
-    static Screen()
-    {
-      if (Environment.OSVersion.Platform != PlatformID.Unix || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"))) return;
-      // Xvfb picks a free display and writes its number once ready; the shell stops it when the tests end.
-      string sh = "Xvfb -displayfd 1 -nolisten tcp & while kill -0 " + Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!; wait";
-      Process x = Process.Start(new ProcessStartInfo("sh", "-c \"" + sh + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-      Environment.SetEnvironmentVariable("DISPLAY", ":" + x.StandardOutput.ReadLine());
-    }
-    public static GH_Canvas Canvas() { return new GH_Canvas(); }
-  }
-
   /// <summary>Point On Curve: evaluation through its sources, the slider, the presets, the archive and the states.</summary>
   public class PointOnCurveTests
   {
@@ -68,7 +53,7 @@ namespace Tests
       IGH_Attributes at = p.Attributes;
       at.ExpireLayout();
       at.PerformLayout();
-      GH_Canvas cv = Screen.Canvas();
+      GH_Canvas cv = new GH_Canvas();
       // 120 x 20 at the origin: rail 10..110, grip 30 wide at 45..75, so 70 px of travel.
       Assert.Equal(GH_ObjectResponse.Ignore, at.RespondToMouseDown(cv, Left(20)));
       Assert.Equal(GH_ObjectResponse.Capture, at.RespondToMouseDown(cv, Left(60)));
@@ -84,7 +69,7 @@ namespace Tests
     public void MenuPresetSetsAnExactThird()
     {
       Component_CurvePointAt p = new Component_CurvePointAt();
-      GH_Canvas cv = Screen.Canvas();
+      GH_Canvas cv = new GH_Canvas();
       cv.Show(p);
       cv.ShowMenu(25, 25).Items[2].PerformClick();
       Assert.Equal(1.0 / 3.0, p.Parameter);
