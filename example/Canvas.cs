@@ -29,8 +29,7 @@ namespace Example
       d.Object.SolutionExpired += delegate
       {
         if (c != null) c.ComputeData(); else { outs[0].ClearData(); outs[0].CollectData(); }
-        foreach (KeyValuePair<GH_RuntimeMessageLevel, string> m in d.Object.RuntimeMessages)
-          Console.WriteLine(d.Id + " " + m.Key.ToString().ToLowerInvariant() + ": " + m.Value);
+        Program.Messages(d, Console.Out);
         Program.PrintOutputs(d.Id, outs, Console.Out);
         Program.Preview(d, Console.Out);
       };

@@ -150,7 +150,7 @@ namespace Example
       Messages(d, o);
     }
 
-    static void Messages(Definition d, TextWriter o)
+    public static void Messages(Definition d, TextWriter o)
     {
       foreach (KeyValuePair<GH_RuntimeMessageLevel, string> m in d.Object.RuntimeMessages)
         o.WriteLine(d.Id + " " + m.Key.ToString().ToLowerInvariant() + ": " + m.Value);
