@@ -46,8 +46,7 @@ namespace Tests
       foreach (string id in new[] { "s", "m" })
       {
         Assert.Contains(id + ".C = nurbs (-5,5,5) to (0,5,5) length 5 domain 0 to 5; nurbs (0,5,5) to (10,5,5) length 10 domain 5 to 15; nurbs (10,5,5) to (15,5,5) length 5 domain 15 to 20", o);
-        // SetData in a loop: each point replaces the one before, the last crossing stays.
-        Assert.Contains(id + ".P = (10,5,5)", o);
+        Assert.Contains(id + ".P = (0,5,5); (10,5,5)", o);
       }
     }
 

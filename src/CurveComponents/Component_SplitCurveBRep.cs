@@ -49,10 +49,7 @@ namespace CurveComponents
 
       // With no intersections both outputs stay unset.
       if (intersectionPoints == null || intersectionPoints.Count == 0) return;
-      foreach (On3dPoint pt in intersectionPoints)
-      {
-        DA.SetData(1, pt);
-      }
+      DA.SetDataList(1, intersectionPoints);
 
       // The seam is moved before projecting, so the parameters belong to the curve that actually
       // gets split.

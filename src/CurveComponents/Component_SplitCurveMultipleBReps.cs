@@ -69,10 +69,7 @@ namespace CurveComponents
         DA.SetData(0, trimCurve);
         return;
       }
-      foreach (On3dPoint pt in intersectionPoints)
-      {
-        DA.SetData(1, pt);
-      }
+      DA.SetDataList(1, intersectionPoints);
 
       // Seam adjustment must come before projection, so the parameters refer to the curve that is
       // shattered.
