@@ -84,7 +84,6 @@ namespace Grasshopper.GUI
     public readonly PointF CanvasLocation;
     public GH_CanvasMouseEvent(MouseButtons button, PointF location) { Button = button; CanvasLocation = location; }
     public float CanvasX { get { return CanvasLocation.X; } }
-    public float CanvasY { get { return CanvasLocation.Y; } }
   }
 
   public static class GH_FontServer
@@ -162,14 +161,12 @@ namespace Grasshopper.GUI.Canvas
 
   /// <summary>
   /// A Windows Forms control that shows one object at its attributes' place, draws it channel by
-  /// channel, forwards mouse events to the attributes (keeping the capture they ask for) and
-  /// opens the object's menu on a right click.
+  /// channel, forwards mouse events to the attributes and opens the object's menu on a right click.
   /// </summary>
   public class GH_Canvas : Control
   {
     IGH_ActiveObject m_obj;
     IGH_Attributes m_attr;
-    bool m_captured;
     public Graphics Graphics { get; private set; }
     public GH_Painter Painter { get; private set; }
     public ContextMenuStrip LastMenu { get; private set; }
@@ -211,12 +208,8 @@ namespace Grasshopper.GUI.Canvas
 
     GH_CanvasMouseEvent Ev(MouseEventArgs e) { return new GH_CanvasMouseEvent(e.Button, new PointF(e.X, e.Y)); }
 
-    void Respond(GH_ObjectResponse r)
-    {
-      if (r == GH_ObjectResponse.Capture) m_captured = true;
-      if (r == GH_ObjectResponse.Release) m_captured = false;
-      Invalidate();
-    }
+    /// <summary>With one object shown, every mouse event goes to it, captured or not; any answer repaints.</summary>
+    void Respond(GH_ObjectResponse r) { if (r != GH_ObjectResponse.Ignore) Invalidate(); }
 
     public void MouseDownAt(MouseButtons button, float x, float y)
     {
@@ -235,7 +228,6 @@ namespace Grasshopper.GUI.Canvas
       if (m_obj == null) return;
       Respond(m_attr.RespondToMouseUp(this, new GH_CanvasMouseEvent(button, new PointF(x, y))));
     }
-    public bool Captured { get { return m_captured; } }
 
     protected override void OnMouseDown(MouseEventArgs e) { base.OnMouseDown(e); MouseDownAt(e.Button, e.X, e.Y); }
     protected override void OnMouseMove(MouseEventArgs e) { base.OnMouseMove(e); MouseMoveTo(e.Button, e.X, e.Y); }

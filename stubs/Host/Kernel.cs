@@ -83,7 +83,6 @@ namespace Grasshopper.Kernel
     protected virtual Bitmap Internal_Icon_24x24 { get { return null; } }
     public Bitmap Icon_24x24 { get { return Internal_Icon_24x24; } }
     protected virtual string HelpDescription { get { return Description; } }
-    public string Help { get { return HelpDescription; } }
     public bool Locked { get; set; }
     public virtual bool IsPreviewCapable { get { return true; } }
     public virtual bool IsBakeCapable { get { return true; } }
@@ -270,7 +269,6 @@ namespace Grasshopper.Kernel
       protected abstract List<IGH_Param> List { get; }
       public IGH_Param this[int index] { get { return List[index]; } }
       public IGH_Param get_Param(int index) { return List[index]; }
-      public int ParamCount { get { return List.Count; } }
 
       protected void Add<TGoo>(GH_Param<TGoo> p, object def) where TGoo : class, IGH_Goo
       {

@@ -215,7 +215,6 @@ namespace RMA.OpenNURBS
     public On3dPoint Center() { return new On3dPoint(plane.origin); }
     public On3dVector Normal() { return new On3dVector(plane.zaxis); }
     public bool IsValid() { return radius > 0.0 && plane.origin.IsValid(); }
-    public double Circumference() { return 2.0 * Math.PI * Math.Abs(radius); }
 
     public On3dPoint PointAt(double t) { return plane.PointAt(radius * Math.Cos(t), radius * Math.Sin(t)); }
     public On3dVector DerivativeAt(double t) { return plane.xaxis * (-radius * Math.Sin(t)) + plane.yaxis * (radius * Math.Cos(t)); }
@@ -300,10 +299,8 @@ namespace RMA.OpenNURBS
     }
 
     public OnInterval Domain() { return new OnInterval(m_angle); }
-    public double AngleRadians() { return m_angle.Length(); }
     public double Length() { return Math.Abs(radius) * m_angle.Length(); }
     public On3dPoint StartPoint() { return PointAt(m_angle[0]); }
-    public On3dPoint MidPoint() { return PointAt(m_angle.Mid()); }
     public On3dPoint EndPoint() { return PointAt(m_angle[1]); }
     public bool IsCircle() { return Math.Abs(m_angle.Length() - 2.0 * Math.PI) <= 1e-12; }
 

@@ -47,9 +47,7 @@ namespace RMA.OpenNURBS
     }
 
     public int Degree() { return m_order - 1; }
-    public int Order() { return m_order; }
     public int KnotCount() { return m_order + m_cv_count - 2; }
-    public double Knot(int i) { return U[i + 1]; }
     public bool SetKnot(int i, double k)
     {
       U[i + 1] = k;
@@ -76,7 +74,6 @@ namespace RMA.OpenNURBS
       return true;
     }
     public On3dPoint PointOfCV(int i) { double w = CV[i][3]; return new On3dPoint(CV[i][0] / w, CV[i][1] / w, CV[i][2] / w); }
-    public double Weight(int i) { return CV[i][3]; }
 
     public override bool IsValid()
     {
