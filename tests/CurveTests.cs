@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RMA.OpenNURBS;
 using Xunit;
 
 namespace Tests
@@ -156,15 +155,10 @@ namespace Tests
     [Fact]
     public void DiscontinuitySearch()
     {
-      OnNurbsCurve kink = new OnNurbsCurve(), smooth = new OnNurbsCurve();
-      kink.CreateClampedUniformNurbs(3, 2, new[] { new On3dPoint(0, 0, 0), new On3dPoint(1, 0, 0), new On3dPoint(1, 1, 0) });
-      smooth.CreateClampedUniformNurbs(3, 3, new[] { new On3dPoint(0, 0, 0), new On3dPoint(1, 1, 0), new On3dPoint(2, 0, 0), new On3dPoint(3, 1, 0) });
-      double t = -1;
-      Assert.False(kink.GetNextDiscontinuity(IOn.continuity.C0_continuous, 0, 2, ref t));
-      Assert.True(kink.GetNextDiscontinuity(IOn.continuity.C1_continuous, 0, 2, ref t) && t == 1);
-      Assert.True(kink.GetNextDiscontinuity(IOn.continuity.C1_continuous, 1, 2, ref t) == false && t == 1);
-      Assert.True(kink.GetNextDiscontinuity(IOn.continuity.C0_locus_continuous, 1, 2, ref t) && t == 2);
-      Assert.False(smooth.GetNextDiscontinuity(IOn.continuity.C1_continuous, 0, 2, ref t));
+      // A kink (a break of tangent direction, here with a vanishing first derivative) splits a NURBS curve; a smooth one stays whole.
+      Host.Has(Host.Run("k = Component_Curve V=0,0,0;2,0,0;2,0,0;2,2,0 D=2", "e = Component_ExplodeCurve C=k.C",
+          "s = Component_Curve " + Cps, "f = Component_ExplodeCurve C=s.C"),
+        "e.V = (0,0,0); (2,0,0); (2,2,0)", "f.V = (0,0,0); (3,1,0)");
     }
 
     [Fact]
