@@ -357,11 +357,5 @@ namespace RMA.OpenNURBS
 
     /// <summary>Moves the start of a closed curve to t; the domain then starts at t.</summary>
     public virtual bool ChangeClosedCurveSeam(double t) { return false; }
-
-    public override string ToString()
-    {
-      double l = 0; GetLength(ref l);
-      return GetType().Name.Substring(2) + " " + PointAtStart() + " to " + PointAtEnd() + " length " + OnUtil.Num(l) + " domain " + Domain();
-    }
   }
 }
