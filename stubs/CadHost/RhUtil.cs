@@ -11,7 +11,7 @@ namespace RMA.Rhino
     public enum result { success = 0, cancel = 1, nothing = 2, failure = 3 }
   }
 
-  public class MRhinoDoc
+  public class CadDocument
   {
     /// <summary>The document's absolute tolerance.</summary>
     public double AbsoluteTolerance() { return 0.01; }
@@ -19,16 +19,16 @@ namespace RMA.Rhino
     public double AngleToleranceRadians() { return Math.PI / 180.0; }
   }
 
-  public class MRhinoApp
+  public class CadApplication
   {
-    static readonly MRhinoDoc s_doc = new MRhinoDoc();
-    public MRhinoDoc ActiveDoc() { return s_doc; }
+    static readonly CadDocument s_doc = new CadDocument();
+    public CadDocument ActiveDoc() { return s_doc; }
   }
 
   public static partial class RhUtil
   {
-    static readonly MRhinoApp s_app = new MRhinoApp();
-    public static MRhinoApp RhinoApp() { return s_app; }
+    static readonly CadApplication s_app = new CadApplication();
+    public static CadApplication RhinoApp() { return s_app; }
 
     /// <summary>Least-squares plane through the points (see PlaneFit); 0 on success, -1 without points.</summary>
     public static int RhinoFitPlaneToPoints(ArrayOn3dPoint points, ref OnPlane plane, ref OnBoundingBox box)
