@@ -54,7 +54,7 @@ namespace RMA.Rhino
       {
         int span = deg;
         while (span < cvs - 1 && U[span + 1] <= t[k]) span++;
-        double[] N = Basis(U, span, t[k], deg);
+        double[] N = OnNurbsCurve.BasisDerivatives(U, deg, span, t[k], 0)[0];
         for (int j = 0; j <= deg; j++) A[k, (span - deg + j) % n] += N[j];
       }
       double[][] P = Solve(A, q.Select(p => new[] { p.x, p.y, p.z }).ToArray());
@@ -63,26 +63,6 @@ namespace RMA.Rhino
       for (int i = 0; i < cvs; i++) c.SetCV(i, new On3dPoint(P[i % n][0], P[i % n][1], P[i % n][2]));
       for (int i = 0; i < c.KnotCount(); i++) c.SetKnot(i, U[i + 1]);
       return c;
-    }
-
-    /// <summary>The deg + 1 basis functions that are nonzero on the span at u (Cox-de Boor).</summary>
-    static double[] Basis(double[] U, int span, double u, int deg)
-    {
-      double[] N = new double[deg + 1], left = new double[deg + 1], right = new double[deg + 1];
-      N[0] = 1.0;
-      for (int j = 1; j <= deg; j++)
-      {
-        left[j] = u - U[span + 1 - j]; right[j] = U[span + j] - u;
-        double saved = 0.0;
-        for (int r = 0; r < j; r++)
-        {
-          double tmp = N[r] / (right[r + 1] + left[j - r]);
-          N[r] = saved + right[r + 1] * tmp;
-          saved = left[j - r] * tmp;
-        }
-        N[j] = saved;
-      }
-      return N;
     }
 
     /// <summary>Solves A x = b by Gaussian elimination with partial pivoting; null when singular.</summary>

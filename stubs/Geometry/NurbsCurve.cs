@@ -112,10 +112,12 @@ namespace RMA.OpenNURBS
       return n - 1;
     }
 
-    /// <summary>Basis functions of span k and their first two derivatives (ders[d][j] for N_{k-p+j}).</summary>
-    double[][] BasisDerivatives(int k, double u, int nd)
+    /// <summary>
+    /// Basis functions of degree p on span k of the full knot vector U and their first nd
+    /// derivatives (ders[d][j] for N_{k-p+j}).
+    /// </summary>
+    internal static double[][] BasisDerivatives(double[] U, int p, int k, double u, int nd)
     {
-      int p = Degree();
       double[,] ndu = new double[p + 1, p + 1];
       double[] left = new double[p + 1], right = new double[p + 1];
       ndu[0, 0] = 1.0;
@@ -162,7 +164,7 @@ namespace RMA.OpenNURBS
     public override void Evaluate(double t, bool fromLeft, out On3dPoint pt, out On3dVector d1, out On3dVector d2)
     {
       int p = Degree(), k = SpanIndex(t, fromLeft);
-      double[][] N = BasisDerivatives(k, t, Math.Min(2, p));
+      double[][] N = BasisDerivatives(U, p, k, t, Math.Min(2, p));
       double[][] A = new double[3][];
       for (int d = 0; d < 3; d++)
       {
