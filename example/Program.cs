@@ -1,4 +1,4 @@
-// The host's part: loads the plug-in's objects and solves a definition file (shared/DESIGN.md).
+// The host's part: loads the plug-in's objects and solves a definition file (see README.md).
 //   Example list                      prints every object of the plug-in
 //   Example run FILE [--save OUT]     solves FILE, prints outputs, messages and previews
 //   Example canvas FILE ID ...        shows one object on the canvas (see Canvas.cs)

@@ -29,7 +29,7 @@ namespace Tests
       Host.Has(Host.Run(Circle, "a = Component_CurveLineIntersection C=c.C L=0,0,0/1,0,0",
           "b = Component_CurveLineIntersection C=c.C L=0,0,0/1,0,0 Lf=true", "o = Component_CurveLineIntersection_OBSOLETE C=c.C L=0,0,0/1,0,0",
           "m = Component_CurveLineIntersection C=c.C L=0,0,5/1,0,5"),
-        "a.P = (-2,0,0); (2,0,0)", "a.E = 2", "b.P = (-2,0,0)", "b.E = 1", "o.P = (-2,0,0)", "o.t = 3.1416",
+        "a.P = (-2,0,0); (2,0,0)", "a.t = 3.1416; 0", "a.E = 2", "b.P = (-2,0,0)", "b.t = 3.1416", "b.E = 1", "o.P = (-2,0,0)", "o.t = 3.1416",
         "m error: Ray could not be cast");
     }
 

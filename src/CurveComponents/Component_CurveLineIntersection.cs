@@ -76,8 +76,8 @@ namespace CurveComponents
       }
 
       ArrayOnX_EVENT events = new ArrayOnX_EVENT();
-      // The ray is the first operand, so point A and parameter a refer to the ray line curve, not
-      // to the input curve.
+      // The ray is the first operand, so point A refers to the ray line curve and parameter b to
+      // the input curve.
       int rc = ((OnCurve)(new OnLineCurve(ray))).IntersectCurve(A.Curve, ref events, DocumentTolerance());
 
       // When there are no events, only the count output gets a value (0); points and params stay
@@ -93,7 +93,7 @@ namespace CurveComponents
       if (C.Value)
       {
         DA.SetData(0, events[0].get_m_pointA(0));
-        DA.SetData(1, events[0].get_m_a(0));
+        DA.SetData(1, events[0].get_m_b(0));
         DA.SetData(2, new GH_Integer(1));
       }
       else
@@ -106,12 +106,12 @@ namespace CurveComponents
         for (int i = 0; i < rc; i++)
         {
           points.Add(new GH_Point(events[i].get_m_pointA(0)));
-          parameters.Add(new GH_Number(events[i].get_m_a(0)));
+          parameters.Add(new GH_Number(events[i].get_m_b(0)));
           count++;
           if (events[i].IsOverlapEvent())
           {
             points.Add(new GH_Point(events[i].get_m_pointA(1)));
-            parameters.Add(new GH_Number(events[i].get_m_a(1)));
+            parameters.Add(new GH_Number(events[i].get_m_b(1)));
             count++;
           }
         }

@@ -1,5 +1,5 @@
 // Stand-in for the node-editor host: the object, component and parameter bases, the parameter
-// managers, data access and the solving rules (see shared/DESIGN.md). A plain stand-in that lets
+// managers, data access and the solving rules (see README.md). A plain stand-in that lets
 // the plug-in's objects run.
 using System;
 using System.Collections;
