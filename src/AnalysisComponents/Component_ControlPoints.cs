@@ -31,6 +31,9 @@ namespace AnalysisComponents
     {
       GH_Curve ghc = null;
       if (!DA.GetData(0, out ghc)) { return; }
+      // An empty item stops here; a referenced curve is loaded before its geometry is read.
+      if (null == ghc) { return; }
+      if (!ghc.LoadGeometry()) { return; }
       if (!ghc.IsValid) { return; }
 
       OnNurbsCurve nurbs = ghc.Curve.NurbsCurve();

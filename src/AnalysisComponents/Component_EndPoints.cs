@@ -29,8 +29,9 @@ namespace AnalysisComponents
     {
       GH_Curve ghc = null;
       if (!DA.GetData(0, out ghc)) { return; }
-      // Stop with no output when the geometry cannot be loaded, so no point is set for a bad
-      // curve.
+      // Stop with no output for an empty item or when the geometry cannot be loaded, so no point
+      // is set for a bad curve.
+      if (null == ghc) { return; }
       if (!ghc.LoadGeometry()) { return; }
 
       // For a closed curve the start and end points are the same.

@@ -33,7 +33,9 @@ namespace AnalysisComponents
     {
       GH_Curve gh_crv = null;
       if (!DA.GetData(0, out gh_crv)) { return; }
-      // Only IsValid is checked here; LoadGeometry is never called.
+      // An empty item stops here; a referenced curve is loaded before its domain is read.
+      if (null == gh_crv) { return; }
+      if (!gh_crv.LoadGeometry()) { return; }
       if (!gh_crv.IsValid) { return; }
 
       GH_Number gh_num = null;
