@@ -22,8 +22,9 @@ namespace Tests
     [Fact]
     public void BezierSpan()
     {
-      Host.Has(Host.Run("bz = Component_BezierSpan A=0,0,0 At=0,1,0 B=3,0,0 Bt=0,1,0"),
-        "bz.C = nurbs (0,0,0) to (3,0,0) length 3.6638 domain 0 to 1", "bz.D = 0 to 1");
+      // The span arrives at B along Bt: the handles (0,1,0) and (3,-1,0) make an S.
+      Host.Has(Host.Run("bz = Component_BezierSpan A=0,0,0 At=0,1,0 B=3,0,0 Bt=0,1,0", "e = Component_EvaluateCurve C=bz.C t=1"),
+        "bz.C = nurbs (0,0,0) to (3,0,0) length 3.4215 domain 0 to 1", "bz.D = 0 to 1", "e.T = (0,1,0)");
     }
 
     [Fact]

@@ -13,6 +13,7 @@ namespace Tests
     // One NURBS with a 90-degree kink at (10,0,0): the doubled control point makes both spans straight.
     const string Kinked = "k = Component_Curve V=0,0,0;10,0,0;10,0,0;10,10,0 D=2";
     const string Rect = "r = Component_Rectangle X=4 Y=2";
+    const string Straight = "st = Component_Polyline V=0,0,0;5,0,0;10,0,0";
 
     static void Has(List<string> o, string start) { Assert.Contains(o, l => l.StartsWith(start)); }
 
@@ -21,7 +22,7 @@ namespace Tests
     {
       var o = Host.Run(Corner, Kinked, "f = Component_FilletCorners C=pl.Pl R=2", "fk = Component_FilletCorners C=k.C R=2",
         "cp = Component_CurveClosestPoint P=10,0,0 C=f.C", "cpk = Component_CurveClosestPoint P=10,0,0 C=fk.C",
-        "f0 = Component_FilletCorners C=pl.Pl R=0", "fn = Component_FilletCorners C=pl.Pl R=-1");
+        "f0 = Component_FilletCorners C=pl.Pl R=0", "fn = Component_FilletCorners C=pl.Pl R=-1", Straight, "fs = Component_FilletCorners C=st.Pl R=1");
       // Lines of 8, a quarter arc of radius 2 about (8,2,0) (length pi), 2 * sqrt(2) - 2 from the corner.
       Has(o, "f.C = poly (0,0,0) to (10,10,0) length 19.1416");
       Has(o, "fk.C = poly (0,0,0) to (10,10,0) length 19.1416");
@@ -30,18 +31,25 @@ namespace Tests
       Has(o, "f0.C = polyline (0,0,0) to (10,10,0) length 20");
       Has(o, "fn error: Radius must be larger than or equal to zero");
       Has(o, "fn.C = polyline (0,0,0) to (10,10,0) length 20");
+      // A straight run has no corner to round: one line from the first point.
+      Has(o, "fs.C = poly (0,0,0) to (10,0,0) length 10");
     }
 
     [Fact]
     public void FilletCornersDistance()
     {
       var o = Host.Run(Corner, Kinked, "d = Component_FilletCornersDistance C=pl.Pl D=2", "dk = Component_FilletCornersDistance C=k.C D=2",
-        "cp = Component_CurveClosestPoint P=10,0,0 C=dk.C", "dn = Component_FilletCornersDistance C=pl.Pl D=-2");
+        "cp = Component_CurveClosestPoint P=10,0,0 C=dk.C", "dn = Component_FilletCornersDistance C=pl.Pl D=-2",
+        Straight, "ds = Component_FilletCornersDistance C=st.Pl D=1", "sq = Component_Curve V=0,0,0;10,0,0;10,10,0;0,10,0;0,0,0 D=3",
+        "dq = Component_FilletCornersDistance C=sq.C D=2");
       Has(o, "d.C = poly (0,0,0) to (10,10,0) length 19.1416");
       Has(o, "dk.C = poly (0,0,0) to (10,10,0) length 19.1416");
       Has(o, "cp.D = 0.8284");
       Has(o, "dn warning: Distance must be larger than or equal to zero");
       Has(o, "dn.C = polyline (0,0,0) to (10,10,0) length 20");
+      Has(o, "ds.C = poly (0,0,0) to (10,0,0) length 10");
+      // A closed curve whose only corner is its seam: both ends are trimmed and bridged.
+      Has(o, "dq.C = poly (0.0742,1.9981,0) to (0.0742,1.9981,0) length 27.8945 domain 0 to 3.5847 closed");
     }
 
     [Fact]

@@ -112,11 +112,14 @@ namespace Tests
       // With T=1,0,0 the arcs are a quarter and two three-quarter circles of radius 1: 3.5 pi.
       Host.Has(Host.Run("a = Component_PolyArc " + Pts, "c = Component_PolyArc C=true " + Pts, "t = Component_PolyArc T=1,0,0 " + Pts,
           "o = Component_PolyArc_OBSOLETE " + Pts, "cp = Component_CurveClosestPoint P=0,0,0;1,1,0;2,0,0;3,-1,0 C=a.Crv",
-          "cc = Component_CurveClosestPoint P=0,0,0;1,1,0;2,0,0;3,-1,0 C=c.Crv", "ev = Component_EvaluateCurve C=t.Crv t=0"),
+          "cc = Component_CurveClosestPoint P=0,0,0;1,1,0;2,0,0;3,-1,0 C=c.Crv", "ev = Component_EvaluateCurve C=t.Crv t=0",
+          "l = Component_PolyArc V=1,0,0;0,0,0;2,0,0;3,1,0"),
         "a.Crv = poly (0,0,0) to (3,-1,0) length 4.7124 domain 0 to 4.7124", "cp.D = 0; 0; 0; 0",
         "c.Crv = poly (0,0,0) to (0,0,0) length 11.0732 domain 0 to 9.4248 closed", "cc.D = 0; 0; 0; 0",
         "t.Crv = poly (0,0,0) to (3,-1,0) length 10.9956 domain 0 to 10.9956", "ev.T = (1,0,0)",
-        "o.Crv = poly (0,0,0) to (3,-1,0) length 4.7124 domain 0 to 4.7124");
+        "o.Crv = poly (0,0,0) to (3,-1,0) length 4.7124 domain 0 to 4.7124",
+        // Collinear first points, the second outside the span, give a line, then a quarter arc.
+        "l.Crv = poly (1,0,0) to (3,1,0) length 2.5708 domain 0 to 2.5708");
     }
 
     [Fact]

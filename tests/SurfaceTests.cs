@@ -34,9 +34,9 @@ namespace Tests
     [Fact]
     public void Project()
     {
-      // The output takes one item per run, so the last wire, on the top face, is the one kept.
+      // Every wire is output: the circle on the bottom face and on the top face.
       var o = Host.Run("c = Component_CircleCNR C=5,5,20 R=2", "p = Component_ProjectCurves C=c.C " + Box + " D=0,0,1");
-      Assert.Contains("p.C = circle c(5,5,10) r2 at (7,5,10) length 12.5664 domain 0 to 6.2832 closed", o);
+      Assert.Contains("p.C = circle c(5,5,0) r2 at (7,5,0) length 12.5664 domain 0 to 6.2832 closed; circle c(5,5,10) r2 at (7,5,10) length 12.5664 domain 0 to 6.2832 closed", o);
     }
 
     [Fact]
@@ -101,7 +101,7 @@ namespace Tests
     {
       var o = Host.Run("c = Component_CircleCNR C=5,5,20 R=2", "cut = Component_ProjectCurves C=c.C B=box:4,0,0/10,10,10",
         "miss = Component_ProjectCurves C=c.C B=box:20,0,0/30,10,10");
-      Assert.Contains("cut.C = arc c(5,5,10) r2 from (4,3.2679,10) to (4,6.7321,10) length 8.3776 domain 4.1888 to 8.3776", o);
+      Assert.Contains("cut.C = arc c(5,5,0) r2 from (4,3.2679,0) to (4,6.7321,0) length 8.3776 domain 4.1888 to 8.3776; arc c(5,5,10) r2 from (4,3.2679,10) to (4,6.7321,10) length 8.3776 domain 4.1888 to 8.3776", o);
       Assert.Contains("miss.C = (empty)", o);
     }
 

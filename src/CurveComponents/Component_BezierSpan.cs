@@ -11,8 +11,8 @@ using RMA.OpenNURBS;
 namespace CurveComponents
 {
     /// <summary>
-    /// Builds a single cubic span whose inner control points are the endpoints offset by their
-    /// tangent vectors.
+    /// Builds a single cubic span that leaves A along At and arrives at B along Bt: the inner
+    /// control points are A + At and B - Bt.
     /// </summary>
     public class Component_BezierSpan : GH_Component
     {
@@ -67,7 +67,7 @@ namespace CurveComponents
 			// Tangent lengths act directly as handle lengths, so a longer vector pulls the curve
 			// further along it before it turns.
 			crv.SetCV(1, A.Point + At);
-			crv.SetCV(2, B.Point + Bt);
+			crv.SetCV(2, B.Point - Bt);
 			crv.SetCV(3, B.Point);
 			// Knots 0,0,0,1,1,1 clamp the curve to pass through A and B over the domain 0 to 1.
 			crv.SetKnot(0, 0.0);

@@ -158,6 +158,7 @@ namespace CurveComponents
         s_format.Alignment = StringAlignment.Center;
         s_format.LineAlignment = StringAlignment.Center;
         iCanvas.Graphics.DrawString(output, GH_FontServer.Standard, Brushes.Black, m_grip, s_format);
+        s_format.Dispose();
 
         iCanvas.Graphics.DrawRectangle(Pens.Black, m_rail);
 
@@ -281,7 +282,7 @@ namespace CurveComponents
       List<RMA.OpenNURBS.On3dPoint> points = new List<RMA.OpenNURBS.On3dPoint>(m_VolatileData.DataCount);
       foreach (GH_Point p in m_VolatileData)
       {
-        if (p.IsValid == true) points.Add(new RMA.OpenNURBS.On3dPoint(p.Point));
+        if (p != null && p.IsValid == true) points.Add(new RMA.OpenNURBS.On3dPoint(p.Point));
       }
 
       GH_PointBucket bucket = new GH_PointBucket(this, points);

@@ -46,7 +46,7 @@ namespace CurveComponents
 
             On3dPoint F1, F2;
 
-            if (R0 == R1)
+            if (R0.Value == R1.Value)
             {
                 F1 = new On3dPoint(P.origin);
                 F2 = new On3dPoint(P.origin);
@@ -60,7 +60,7 @@ namespace CurveComponents
 
                 // The foci lie on the longer axis. They sit at a distance sqrt(a² - b²) from the
                 // center, in both directions. Example: radii 5 and 3 put the foci at ±4.
-                if (R0.Value > R1.Value)
+                if (dist_x > dist_y)
                 {
                     // The larger radius is subtracted from first, so the square root never
                     // receives a negative value here.

@@ -120,9 +120,11 @@ namespace CurveComponents
             }
             else
             {
-                if (curve.PointAtEnd().DistanceTo(p.Last()) > zero_tolerance)
+                // With no fillet arc the line runs from p[0].
+                On3dPoint end = curve.Count() == 0 ? p[0] : curve.PointAtEnd();
+                if (end.DistanceTo(p.Last()) > zero_tolerance)
                 {
-                    curve.Append(new OnLineCurve(curve.PointAtEnd(), p.Last()));
+                    curve.Append(new OnLineCurve(end, p.Last()));
                 }
             }
 

@@ -177,10 +177,12 @@ namespace CurveComponents
       }
       else
       {
-        // Create a line segment between the last appended arc and the last point on the original array.
-        if (fillet.PointAtEnd().DistanceTo(p.Last()) > distTol)
+        // Create a line segment between the last appended arc (or the first point, when there is
+        // no arc) and the last point on the original array.
+        On3dPoint end = fillet.Count() == 0 ? p[0] : fillet.PointAtEnd();
+        if (end.DistanceTo(p.Last()) > distTol)
         {
-          fillet.Append(new OnLineCurve(fillet.PointAtEnd(), p.Last()));
+          fillet.Append(new OnLineCurve(end, p.Last()));
         }
       }
 
@@ -228,9 +230,9 @@ namespace CurveComponents
       List<OnCurve> segments = CreateTrimmedSegments(c, distance);
       if (segments == null) { return c.DuplicateCurve(); }
       if (segments.Count == 0) { return c.DuplicateCurve(); }
-      // With one section there is no interior corner, so the trimmed section is returned as it
-      // stands.
-      if (segments.Count == 1) { return segments[0]; }
+      // With one section of an open curve there is no interior corner, so the trimmed section is
+      // returned as it stands. A closed curve's one section gets the seam bridge below.
+      if (segments.Count == 1 && !c.IsClosed()) { return segments[0]; }
 
       OnPolyCurve fillet = new OnPolyCurve();
 

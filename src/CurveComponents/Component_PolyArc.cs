@@ -121,8 +121,8 @@ namespace CurveComponents
     }
 
     /// <summary>
-    /// Returns null when A and C coincide. Returns a line when AB and AC have exactly the same unit
-    /// direction. Otherwise it returns the arc through all three points.
+    /// Returns null when A and C coincide. Returns a line when AB and AC are parallel or opposite,
+    /// rounding noise aside. Otherwise it returns the arc through all three points.
     /// </summary>
     public static OnCurve Curve3Pt(On3dPoint A, On3dPoint B, On3dPoint C)
     {
@@ -131,7 +131,7 @@ namespace CurveComponents
       if (vAC.Length() == 0.0) { return null; }
       vAB.Unitize();
       vAC.Unitize();
-      if (vAB == vAC)
+      if (OnUtil.ON_CrossProduct(vAB, vAC).IsTiny())
       {
         OnLine line = new OnLine(A, C);
         return new OnLineCurve(line);
@@ -164,7 +164,7 @@ namespace CurveComponents
     }
     /// <summary>
     /// Builds the arc from S to E that leaves S along D. It does this by finding the arc's
-    /// midpoint.
+    /// midpoint. Returns null when no arc fits, as when D runs along the chord.
     /// </summary>
     public static OnArc ARC_SED(On3dPoint S, On3dPoint E, On3dVector D)
     {
@@ -180,7 +180,8 @@ namespace CurveComponents
       vXAxis.Unitize();
       vXAxis *= 0.5 * (S.DistanceTo(E) / (vXAxis * vS));
 
-      return new OnArc(S, S + vXAxis, E);
+      OnArc arc = new OnArc();
+      return arc.Create(S, S + vXAxis, E) ? arc : null;
     }
     public override Guid ComponentGuid
     {

@@ -88,12 +88,7 @@ namespace CurveComponents
           return;
         }
 
-        for (int i = 0; i < wires.Length; i++)
-        {
-          // SetData writes to the same single-item output on each pass, so this is not a list
-          // output.
-          DA.SetData(0, wires[i]);
-        }
+        DA.SetDataList(0, wires);
 
         return;
       }
