@@ -100,9 +100,11 @@ namespace Tests
     public void ProjectionClippedOrMissing()
     {
       var o = Host.Run("c = Component_CircleCNR C=5,5,20 R=2", "cut = Component_ProjectCurves C=c.C B=box:4,0,0/10,10,10",
-        "miss = Component_ProjectCurves C=c.C B=box:20,0,0/30,10,10");
+        "miss = Component_ProjectCurves C=c.C B=box:20,0,0/30,10,10", "ln = Component_ProjectCurves C=5,-5,20/5,15,20 B=box:0,0,0/10,10,10");
       Assert.Contains("cut.C = arc c(5,5,0) r2 from (4,3.2679,0) to (4,6.7321,0) length 8.3776 domain 4.1888 to 8.3776; arc c(5,5,10) r2 from (4,3.2679,10) to (4,6.7321,10) length 8.3776 domain 4.1888 to 8.3776", o);
       Assert.Contains("miss.C = (empty)", o);
+      // A line longer than the faces: both ends fall outside them.
+      Assert.Contains("ln.C = line (5,0,0) to (5,10,0) length 10 domain 5 to 15; line (5,0,10) to (5,10,10) length 10 domain 5 to 15", o);
     }
 
     [Fact]

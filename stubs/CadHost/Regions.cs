@@ -101,7 +101,8 @@ namespace RMA.Rhino
     internal static List<OnCurve> ClipToFace(OnCurve c, OnPlaneSurface s, double tolerance, bool seam = true)
     {
       Func<double, double> g = t => CurveIntersect.Margin(s, c.PointAt(t));
-      List<double> cuts = CurveIntersect.Roots(c, g, false, tolerance);
+      // Cuts where the curve crosses a side's line: the least of the four can dip between samples.
+      List<double> cuts = Enumerable.Range(0, 4).SelectMany(k => CurveIntersect.Roots(c, t => CurveIntersect.Side(s, c.PointAt(t), k), false, tolerance)).OrderBy(t => t).ToList();
       // A closed curve starts at its first cut, so no piece is split at the seam.
       OnCurve moved = c.DuplicateCurve();
       if (seam && c.IsClosed() && cuts.Count > 0 && moved.ChangeClosedCurveSeam(cuts[0])) return ClipToFace(moved, s, tolerance, false);

@@ -59,11 +59,15 @@ namespace RMA.OpenNURBS
     }
 
     /// <summary>Distance of the point's projection inside the face rectangle (negative outside).</summary>
-    internal static double Margin(OnPlaneSurface s, On3dPoint p)
+    internal static double Margin(OnPlaneSurface s, On3dPoint p) { return Enumerable.Range(0, 4).Min(k => Side(s, p, k)); }
+
+    /// <summary>Distance of the point's projection inside side k of the face rectangle: x min, x max, y min, y max.</summary>
+    internal static double Side(OnPlaneSurface s, On3dPoint p, int k)
     {
       double x = 0, y = 0;
       s.m_plane.ClosestPointTo(p, ref x, ref y);
-      return Math.Min(Math.Min(x - s.m_extents[0].Min(), s.m_extents[0].Max() - x), Math.Min(y - s.m_extents[1].Min(), s.m_extents[1].Max() - y));
+      double v = k < 2 ? x : y;
+      return k % 2 == 0 ? v - s.m_extents[k / 2].Min() : s.m_extents[k / 2].Max() - v;
     }
 
     /// <summary>
