@@ -31,13 +31,13 @@ namespace AnalysisComponents
     {
       GH_Arc arc = null;
       if (!DA.GetData(0, out arc)) { return; }
-      // The arc must be loaded before the casts below read its geometry.
+      // The arc must be loaded before its geometry is read below.
       if (!arc.LoadGeometry()) { return; }
 
-      // The cast to OnCircle turns an arc into its full circle, so the centre and radius are the
-      // same for an arc and its circle.
-      DA.SetData(0, ((OnCircle)arc).Center());
-      DA.SetData(1, ((OnCircle)arc).radius);
+      // An arc keeps the centre and radius of its full circle, so both are the same for an arc and
+      // its circle.
+      DA.SetData(0, arc.Center());
+      DA.SetData(1, arc.radius);
     }
 
     public override Guid ComponentGuid

@@ -78,7 +78,7 @@ namespace CurveComponents
       ArrayOnX_EVENT events = new ArrayOnX_EVENT();
       // The ray is the first operand, so point A refers to the ray line curve and parameter b to
       // the input curve.
-      int rc = ((OnCurve)(new OnLineCurve(ray))).IntersectCurve(A.Curve, ref events, DocumentTolerance());
+      int rc = new OnLineCurve(ray).IntersectCurve(A.Curve, ref events, DocumentTolerance());
 
       // When there are no events, only the count output gets a value (0); points and params stay
       // empty.

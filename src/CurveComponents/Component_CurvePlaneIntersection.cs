@@ -86,7 +86,7 @@ namespace CurveComponents
           // they are read.
           double u = 0;
           double v = 0;
-          ((OnPlane)P).ClosestPointTo(events[i].get_m_pointB(0), ref u, ref v);
+          P.ClosestPointTo(events[i].get_m_pointB(0), ref u, ref v);
 
           paramsC.Add(new GH_Number(events[i].get_m_a(0)));
           points.Add(new GH_Point(events[i].get_m_pointA(0)));
@@ -96,7 +96,7 @@ namespace CurveComponents
           // An overlap adds its end entry to all three lists, which keeps them index-aligned.
           if (events[i].IsOverlapEvent())
           {
-            ((OnPlane)P).ClosestPointTo(events[i].get_m_pointB(1), ref u, ref v);
+            P.ClosestPointTo(events[i].get_m_pointB(1), ref u, ref v);
 
             paramsC.Add(new GH_Number(events[i].get_m_a(1)));
             points.Add(new GH_Point(events[i].get_m_pointA(1)));

@@ -325,9 +325,9 @@ namespace CurveComponents
     private static void AppendCurveSegments(IOnCurve c, ref List<OnCurve> segments)
     {
       // Check for an IOnPolyCurve object. If so, work each segment. Overkill for this sample, but just like the dog's dick.
-      if (((IOnObject)c).IsKindOf(OnPolyCurve.m_ON_PolyCurve_class_id))
+      if (c.IsKindOf(OnPolyCurve.m_ON_PolyCurve_class_id))
       {
-        IOnPolyCurve polyCrv = OnPolyCurve.ConstCast((IOnObject)c);
+        IOnPolyCurve polyCrv = OnPolyCurve.ConstCast(c);
         for (int j = 0; j < polyCrv.Count(); j++)
         {
           AppendCurveSegments(polyCrv.SegmentCurve(j), ref segments);
@@ -336,9 +336,9 @@ namespace CurveComponents
       }
 
       // Check for an IOnPolylineCurve object. If so, work each segment since it's just a special polycurve.
-      else if (((IOnObject)c).IsKindOf(OnPolylineCurve.m_ON_PolylineCurve_class_id))
+      else if (c.IsKindOf(OnPolylineCurve.m_ON_PolylineCurve_class_id))
       {
-        IOnPolylineCurve polyLine = OnPolylineCurve.ConstCast((IOnObject)c);
+        IOnPolylineCurve polyLine = OnPolylineCurve.ConstCast(c);
         // The loop stops at Count-1 so that each pair of adjacent vertices gives one line piece.
         for (int j = 0; j < polyLine.m_pline.Count() - 1; j++)
         {
@@ -348,9 +348,9 @@ namespace CurveComponents
       }
 
       // Check for the odd duck, a polyline represented as a degree one nurbs.
-      else if (((IOnObject)c).IsKindOf(OnNurbsCurve.m_ON_NurbsCurve_class_id))
+      else if (c.IsKindOf(OnNurbsCurve.m_ON_NurbsCurve_class_id))
       {
-        IOnNurbsCurve curve = OnNurbsCurve.ConstCast((IOnObject)c);
+        IOnNurbsCurve curve = OnNurbsCurve.ConstCast(c);
         // A degree-1 NURBS that tests as a polyline is rebuilt as a polyline curve, so each of its
         // edges becomes its own piece.
         if (curve.Degree() == 1)
@@ -367,14 +367,14 @@ namespace CurveComponents
       }
 
       // Special handle for lines.
-      if (((IOnObject)c).IsKindOf(OnLineCurve.m_ON_LineCurve_class_id))
+      if (c.IsKindOf(OnLineCurve.m_ON_LineCurve_class_id))
       {
         // Add the segment.
         segments.Add(c.DuplicateCurve());
       }
 
       // Special handle for Arcs.
-      else if (((IOnObject)c).IsKindOf(OnArcCurve.m_ON_ArcCurve_class_id))
+      else if (c.IsKindOf(OnArcCurve.m_ON_ArcCurve_class_id))
       {
         // Add the segment.
         segments.Add(c.DuplicateCurve());

@@ -73,8 +73,8 @@ namespace CurveComponents
       if (OnUtil.ON_Intersect(L, P, ref param))
       {
         // The point is taken from the line at the solved parameter, not from the plane.
-        pt = ((OnLine)L).PointAt(param);
-        ((OnPlane)P).ClosestPointTo(pt, ref u, ref v);
+        pt = L.PointAt(param);
+        P.ClosestPointTo(pt, ref u, ref v);
         DA.SetData(0, pt);
         DA.SetData(1, param);
         // The uv pair goes through a point output with z = 0.

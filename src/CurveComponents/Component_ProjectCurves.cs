@@ -62,7 +62,7 @@ namespace CurveComponents
 
       // A zero vector gives no projection direction, so the component returns with a warning
       // instead of calling the projector.
-      if (((On3dVector)P).Length() == 0)
+      if (P.Length() == 0)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Projection vector is zero-length");
         return;
