@@ -140,12 +140,12 @@ namespace AnalysisComponents
             }
 
 
-            ArrayOn3dPoint param = new ArrayOn3dPoint();
-            if (0 < crv.IsPolyline(param))
+            ArrayOn3dPoint points = new ArrayOn3dPoint();
+            if (0 < crv.IsPolyline(points))
             {
-                for (int i = 0; i < param.Count() - 1; ++i)
+                for (int i = 0; i < points.Count() - 1; ++i)
                 {
-                    L.Add(new OnLineCurve(param[i], param[i + 1]));
+                    L.Add(new OnLineCurve(points[i], points[i + 1]));
                 }
                 return true;
             }

@@ -73,11 +73,11 @@ namespace CurveComponents
 
         for (int i = 0; i < rc; i++)
         {
-          On3dPoint A2 = events[i].get_m_pointA(0);
-          On3dPoint B2 = events[i].get_m_pointB(0);
+          On3dPoint pA = events[i].get_m_pointA(0);
+          On3dPoint pB = events[i].get_m_pointB(0);
           // The event point on A and the one on B can differ by up to the tolerance, so the output
           // is their midpoint. For example, (0,0,0) and (0,0,0.002) give (0,0,0.001).
-          On3dPoint mid = A2 + ((B2 - A2) * 0.5);
+          On3dPoint mid = pA + ((pB - pA) * 0.5);
           points.Add(new GH_Point(mid));
           paramsA.Add(new GH_Number(events[i].get_m_a(0)));
           paramsB.Add(new GH_Number(events[i].get_m_b(0)));
@@ -86,9 +86,9 @@ namespace CurveComponents
           // stay index-aligned because every branch adds to all three lists.
           if (events[i].IsOverlapEvent())
           {
-            A2 = events[i].get_m_pointA(1);
-            B2 = events[i].get_m_pointB(1);
-            mid = A2 + ((B2 - A2) * 0.5);
+            pA = events[i].get_m_pointA(1);
+            pB = events[i].get_m_pointB(1);
+            mid = pA + ((pB - pA) * 0.5);
             points.Add(new GH_Point(mid));
             paramsA.Add(new GH_Number(events[i].get_m_a(1)));
             paramsB.Add(new GH_Number(events[i].get_m_b(1)));

@@ -241,16 +241,16 @@ namespace CurveComponents
         {
           for (int i = 0; i < src.VolatileData.PathCount; i++)
           {
-            GH_Path pt = src.VolatileData.get_Path(i);
+            GH_Path path = src.VolatileData.get_Path(i);
             System.Collections.IList res = src.VolatileData.get_Branch(i);
 
             // Empty branches are kept so the output tree keeps the input's paths.
-            if (res.Count == 0) { m_VolatileData.EnsurePath(pt); continue; }
+            if (res.Count == 0) { m_VolatileData.EnsurePath(path); continue; }
 
             foreach (IGH_Goo raw in res)
             {
               // Nulls are appended to keep item positions aligned with the input branch.
-              if (raw == null) { m_VolatileData.Append(null, pt); continue; }
+              if (raw == null) { m_VolatileData.Append(null, path); continue; }
 
               if (crv.CastFrom(raw) == true)
               {
@@ -259,7 +259,7 @@ namespace CurveComponents
                 bool rc = crv.Curve.GetNormalizedArcLengthPoint(this.Parameter, ref t);
                 if (rc == true)
                 {
-                  m_VolatileData.Append(new GH_Point(crv.Curve.PointAt(t)), pt);
+                  m_VolatileData.Append(new GH_Point(crv.Curve.PointAt(t)), path);
                 }
                 else
                   AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Curve could not be evaluated");

@@ -45,10 +45,10 @@ namespace CurveComponents
     {
       // Validate the results.
       GH_Surface iSrf = null;
-      GH_Boolean iCrv = null;
+      GH_Boolean iClosed = null;
       if (!DA.GetData<GH_Surface>(0, out iSrf)) return;
       if (!iSrf.IsValid) return;
-      if (!DA.GetData<GH_Boolean>(2, out iCrv)) return;
+      if (!DA.GetData<GH_Boolean>(2, out iClosed)) return;
 
       // Gather the Crv Control Points.
       List<GH_Point> ghPoints = new List<GH_Point>();
@@ -60,9 +60,9 @@ namespace CurveComponents
       {
         if (ghPoint != null)
         {
-          On3dPoint pts = ghPoint.Point;
-          if (pts != null)
-            crvPoints.Append(pts.x, pts.y);
+          On3dPoint pt = ghPoint.Point;
+          if (pt != null)
+            crvPoints.Append(pt.x, pt.y);
         }
       }
 
@@ -75,7 +75,7 @@ namespace CurveComponents
 
       // Convert Bool to Int.
       int closed = 0;
-      if (iCrv.Value) closed = 1;
+      if (iClosed.Value) closed = 1;
       
       // Create a curve from the sequence.
       OnCurve crv = RhUtil.RhinoInterpolatePointsOnSurface(iSrf.Surface, crvPoints, closed, RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance(), 1);

@@ -75,11 +75,11 @@ namespace CurveComponents
 				return;
 			}
 
-			OnCurve[] crv2 = null;
+			OnCurve[] merged = null;
 			// The merge uses the active document absolute tolerance, not the component tolerance.
-			if (RhUtil.RhinoMergeCurves(ncurves.ToArray(), ref crv2, RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance(), false))
+			if (RhUtil.RhinoMergeCurves(ncurves.ToArray(), ref merged, RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance(), false))
 			{
-				if (crv2 == null)
+				if (merged == null)
 				{
 					AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Joining algorithm failed to return results");
 					return;
@@ -87,9 +87,9 @@ namespace CurveComponents
 
 				// Each SetData call on the same output index replaces the previous one, so only
 				// the last merged curve remains.
-				for (int i = 0; i < crv2.Length; i++)
+				for (int i = 0; i < merged.Length; i++)
 				{
-					DA.SetData(0, new GH_Curve(crv2[i]));
+					DA.SetData(0, new GH_Curve(merged[i]));
 				}
 			}
 			else

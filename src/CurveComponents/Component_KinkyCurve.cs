@@ -62,12 +62,12 @@ namespace CurveComponents
 				return;
 			}
 
-			List<GH_Point> pts3 = new List<GH_Point>();
-			if (!DA.GetDataList(0, pts3))
+			List<GH_Point> ghPoints = new List<GH_Point>();
+			if (!DA.GetDataList(0, ghPoints))
 				return;
 
 			List<On3dPoint> pts = new List<On3dPoint>();
-			foreach (GH_Point pt in pts3)
+			foreach (GH_Point pt in ghPoints)
 			{
 				// Null items in the point list are dropped, so the count check below counts only
 				// real points.

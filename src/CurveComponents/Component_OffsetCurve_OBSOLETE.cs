@@ -56,14 +56,14 @@ namespace CurveComponents
 			if (!dist.IsValid) return;
 			if (!plane.IsValid) return;
 
-			double dist2 = Math.Abs(dist.Value);
+			double dist_abs = Math.Abs(dist.Value);
 			// Tolerance is capped at a tenth of the distance, so small offsets are not swamped:
 			// distance 0.05 with document tolerance 0.01 gives 0.005.
-			double rhtol = Math.Min(RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance(), 0.1 * dist2);
-			double rhtol2 = RhUtil.RhinoApp().ActiveDoc().AngleToleranceRadians();
+			double rhtol = Math.Min(RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance(), 0.1 * dist_abs);
+			double rhangtol = RhUtil.RhinoApp().ActiveDoc().AngleToleranceRadians();
 			// The document angle tolerance read above is replaced by a fixed pi/10, which is 18
 			// degrees.
-			rhtol2 = Math.PI * 0.1;
+			rhangtol = Math.PI * 0.1;
 			int rhtype = 2;  // round corners by default
 
 			// A zero offset returns a copy of the input instead of calling the offset routine.
@@ -74,19 +74,19 @@ namespace CurveComponents
 			}
 
 			OnCurve[] offcrv = null;
-			bool ok = RhUtil.RhinoOffsetCurve(curve.Curve, plane.zaxis, plane.origin, dist.Value, out offcrv, rhtol, rhtol2, rhtype);
+			bool ok = RhUtil.RhinoOffsetCurve(curve.Curve, plane.zaxis, plane.origin, dist.Value, out offcrv, rhtol, rhangtol, rhtype);
 			if (ok)
 			{
 				if (offcrv != null)
 				{
-					OnCurve[] offcrv2 = null;
-					OnUtil.ON_JoinCurves(offcrv, out offcrv2, rhtol);
-					if (offcrv2 != null)
+					OnCurve[] joined = null;
+					OnUtil.ON_JoinCurves(offcrv, out joined, rhtol);
+					if (joined != null)
 					{
 						// Each SetData call on the same output index replaces the previous one, so
 						// only the last curve remains.
-						for (int i = 0; i < offcrv2.Length; i++)
-							DA.SetData(0, offcrv2[i]);
+						for (int i = 0; i < joined.Length; i++)
+							DA.SetData(0, joined[i]);
 						return;
 					}
 					else

@@ -36,20 +36,20 @@ namespace CurveComponents
       On3dVector vStart = null;
       bool bClosed = false;
 
-      List<GH_Point> ghVects = new List<GH_Point>();
-      if (!DA.GetDataList<GH_Point>(0, ghVects)) { return; }
+      List<GH_Point> ghPoints = new List<GH_Point>();
+      if (!DA.GetDataList<GH_Point>(0, ghPoints)) { return; }
       // The return value is ignored on purpose, because the tangent is optional. When it is
       // absent, vStart stays null.
       DA.GetData<On3dVector>(1, out vStart);
       if (!DA.GetData<bool>(2, out bClosed)) { return; }
       // Nulls are removed before counting, so the minimum-count check applies to real points only.
-      ghVects = DA.Util_RemoveNullRefs<GH_Point>(ghVects);
-      if (ghVects.Count < 2)
+      ghPoints = DA.Util_RemoveNullRefs<GH_Point>(ghPoints);
+      if (ghPoints.Count < 2)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Insufficient points for a polyarc.");
         return;
       }
-      if (ghVects.Count == 2)
+      if (ghPoints.Count == 2)
       {
         // Two points with no tangent can only form a line, so a closed result is impossible.
         if (vStart == null)
@@ -58,10 +58,10 @@ namespace CurveComponents
           {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Closed, linear polyarc between two points is not possible.");
           }
-          DA.SetData(0, new OnLine(ghVects[0].Point, ghVects[1].Point));
+          DA.SetData(0, new OnLine(ghPoints[0].Point, ghPoints[1].Point));
           return;
         }
-        OnCurve cC = Curve_SED(ghVects[0].Point, ghVects[1].Point, vStart);
+        OnCurve cC = Curve_SED(ghPoints[0].Point, ghPoints[1].Point, vStart);
         if (cC == null)
         {
           AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Polyarc input is invalid");
@@ -83,22 +83,22 @@ namespace CurveComponents
       // first two points plus the tangent define it, so one point fewer is used.
       if (vStart == null)
       {
-        c0 = Curve3Pt(ghVects[0].Point, ghVects[1].Point, ghVects[2].Point);
+        c0 = Curve3Pt(ghPoints[0].Point, ghPoints[1].Point, ghPoints[2].Point);
         iInd = 3;
       }
       else
       {
-        c0 = Curve_SED(ghVects[0].Point, ghVects[1].Point, vStart);
+        c0 = Curve_SED(ghPoints[0].Point, ghPoints[1].Point, vStart);
         iInd = 2;
       }
       if (c0 == null) { return; }
       polyArc.AppendAndMatch(c0);
 
-      for (int ind = iInd; ind < ghVects.Count; ind++)
+      for (int ind = iInd; ind < ghPoints.Count; ind++)
       {
         // Each segment starts along the previous segment's end tangent, so joints are
         // tangent-continuous.
-        c0 = Curve_SED( ghVects[ind - 1].Point, ghVects[ind].Point, c0.TangentAt(c0.Domain().Max()));
+        c0 = Curve_SED( ghPoints[ind - 1].Point, ghPoints[ind].Point, c0.TangentAt(c0.Domain().Max()));
         if (c0 == null) { return; }
         polyArc.AppendAndMatch(c0);
       }

@@ -41,30 +41,30 @@ namespace CurveComponents
 
     protected override void SolveInstance(IGH_DataAccess DA)
     {
-      List<GH_Point> ghVects = new List<GH_Point>();
-      if (!DA.GetDataList<GH_Point>(0, ghVects)) { return; }
+      List<GH_Point> ghPoints = new List<GH_Point>();
+      if (!DA.GetDataList<GH_Point>(0, ghPoints)) { return; }
 
-      List<On3dPoint> vectors = new List<On3dPoint>();
-      foreach (GH_Point nextGHV in ghVects)
+      List<On3dPoint> points = new List<On3dPoint>();
+      foreach (GH_Point nextGHP in ghPoints)
       {
-        if (nextGHV == null) { continue; }
-        vectors.Add(nextGHV.Point);
+        if (nextGHP == null) { continue; }
+        points.Add(nextGHP.Point);
       }
-      if (vectors.Count < 2)
+      if (points.Count < 2)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Insufficient points for a polyarc.");
         return;
       }
       // With exactly two points, the result is a straight line.
-      if (vectors.Count == 2)
+      if (points.Count == 2)
       {
-        DA.SetData(0, new OnLine(vectors[0], vectors[1]));
+        DA.SetData(0, new OnLine(points[0], points[1]));
         return;
       }
       OnPolyCurve polyArc = new OnPolyCurve();
       // The first segment passes through the first three points. The shared helpers on
       // Component_PolyArc build each segment.
-      OnCurve c0 = Component_PolyArc.Curve3Pt(vectors[0], vectors[1], vectors[2]);
+      OnCurve c0 = Component_PolyArc.Curve3Pt(points[0], points[1], points[2]);
       // If any segment fails, the whole output is dropped.
       if (c0 == null) { return; }
       polyArc.AppendAndMatch(c0);
@@ -72,9 +72,9 @@ namespace CurveComponents
       // Each later segment runs from the previous point to the next one. It starts along the end
       // tangent of the segment before it, which keeps the curve tangent-continuous. Points 0 to 2
       // are already used, so the loop starts at 3.
-      for (int ind = 3; ind < vectors.Count; ind++)
+      for (int ind = 3; ind < points.Count; ind++)
       {
-        c0 = Component_PolyArc.Curve_SED(vectors[ind - 1], vectors[ind], c0.TangentAt(c0.Domain().Max()));
+        c0 = Component_PolyArc.Curve_SED(points[ind - 1], points[ind], c0.TangentAt(c0.Domain().Max()));
         if (c0 == null) { return; }
         polyArc.AppendAndMatch(c0);
       }

@@ -69,8 +69,8 @@ namespace CurveComponents
       // As with one region, the fallback plane is fitted to the trimmed curve only.
       if (pln == null) pln = Component_TrimCurveRegion.FitPlane(crv.Curve);
 
-      List<double> rdx = Component_TrimCurveRegion.IntersectCurveRegion(crv.Curve, regions, pln);
-      if (rdx == null || rdx.Count == 0)
+      List<double> ts = Component_TrimCurveRegion.IntersectCurveRegion(crv.Curve, regions, pln);
+      if (ts == null || ts.Count == 0)
       {
         if (Component_TrimCurveRegion.IsCurveInRegion(crv.Curve, regions, pln))
           DA.SetData(0, crv);
@@ -79,7 +79,7 @@ namespace CurveComponents
         return;
       }
 
-      List<OnNurbsCurve> segments = Component_ShatterCurve.ShatterCurve(crv.Curve, rdx);
+      List<OnNurbsCurve> segments = Component_ShatterCurve.ShatterCurve(crv.Curve, ts);
       if (segments == null) { return; }
       if (segments.Count == 0) { return; }
 

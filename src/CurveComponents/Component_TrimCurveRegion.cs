@@ -62,10 +62,10 @@ namespace CurveComponents
 
       // Both curves are projected onto the plane first, so curves out of plane are trimmed by
       // their shadows.
-      List<double> rdx = IntersectCurveRegion(crv.Curve, reg.Curve, pln);
+      List<double> ts = IntersectCurveRegion(crv.Curve, reg.Curve, pln);
       // With no crossings the curve stays whole, and one midpoint test sorts it into Inside or
       // Outside.
-      if (rdx == null || rdx.Count == 0)
+      if (ts == null || ts.Count == 0)
       {
         if (IsCurveInRegion(crv.Curve, reg.Curve, pln))
           DA.SetData(0, crv);
@@ -74,7 +74,7 @@ namespace CurveComponents
         return;
       }
 
-      List<OnNurbsCurve> segments = Component_ShatterCurve.ShatterCurve(crv.Curve, rdx);
+      List<OnNurbsCurve> segments = Component_ShatterCurve.ShatterCurve(crv.Curve, ts);
       if (segments == null) { return; }
       if (segments.Count == 0) { return; }
 
