@@ -87,7 +87,7 @@ namespace CurveComponents
                 if (arc != null) curve.Append(new OnArcCurve(arc));
             }
 
-            double zero_tolerance = 1E-12;
+            double zero_tolerance = OnUtil.On_ZERO_TOLERANCE;
             // Interior vertices only. The endpoints of an open polyline stay sharp.
             for (int i = 1; i < p.Count() - 1; i++)
             {
@@ -238,7 +238,7 @@ namespace CurveComponents
             {
                 if (!c.GetNextDiscontinuity(IOn.continuity.C1_continuous, t0, t1, ref t))
                 {
-                    if (t1 > t + 1e-12)
+                    if (t1 > t + OnUtil.On_ZERO_TOLERANCE)
                     {
                         k = c.DuplicateCurve();
                         k.Trim(new OnInterval(t, t1));

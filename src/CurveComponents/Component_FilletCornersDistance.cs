@@ -134,7 +134,7 @@ namespace CurveComponents
       }
 
       // Gaps at or below this distance are treated as joined, and no connecting line is added.
-      double distTol = 1.0e-12;
+      double distTol = OnUtil.On_ZERO_TOLERANCE;
       // Only interior points are corners, so a two-point polyline gets no arcs and only the
       // closing or trailing line.
       for (int i = 1; i < p.Count() - 1; i++)
@@ -268,7 +268,7 @@ namespace CurveComponents
           fillet.AppendAndMatch(crv);
         }
         // If the biarc fails, just add a little line segment.
-        else if (segments[i].PointAtEnd().DistanceTo(segments[i + 1].PointAtStart()) > 1.0e-12)
+        else if (segments[i].PointAtEnd().DistanceTo(segments[i + 1].PointAtStart()) > OnUtil.On_ZERO_TOLERANCE)
         {
           fillet.AppendAndMatch(new OnLineCurve(segments[i].PointAtEnd(), segments[i + 1].PointAtStart()));
         }

@@ -65,7 +65,7 @@ namespace CurveComponents
             if (sides < 3) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Polygon must have at least 3 sides"); return; }
             // Only a zero radius is rejected. A negative radius places the first corner on the
             // opposite side of the origin.
-            if (Math.Abs(radius) < 1e-12) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Polygon span cannot be zero"); return; }
+            if (Math.Abs(radius) < OnUtil.On_ZERO_TOLERANCE) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Polygon span cannot be zero"); return; }
 
             //create polygon in world xy, then move to gh_plane
             OnCurve polygon = RoundedPolygon(radius, sides, fillet_radius);

@@ -45,7 +45,7 @@ namespace CurveComponents
       if (double.IsNaN(r)) { return; }
 
       // Sizes below 1e-12 would give a degenerate rectangle, so they are rejected.
-      if (Math.Abs(x) < 1.0e-12 || Math.Abs(y) < 1.0e-12)
+      if (Math.Abs(x) < OnUtil.On_ZERO_TOLERANCE || Math.Abs(y) < OnUtil.On_ZERO_TOLERANCE)
       {
         AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Rectangle diagonal cannot be zero length.");
         return;

@@ -181,7 +181,7 @@ namespace CurveComponents
       for (int i = 0; i < ts.Count; i++)
       {
         t_next = ts[i];
-        if (Math.Abs(t_next - t0) > 0.000000000001)
+        if (Math.Abs(t_next - t0) > OnUtil.On_ZERO_TOLERANCE)
         {
           var segment = new OnNurbsCurve();
           crv.NurbsCurve(segment, GH_Component.DocumentTolerance(), new OnInterval(t0, t_next));
@@ -190,9 +190,8 @@ namespace CurveComponents
         }
       }
 
-      double t_last = crv.Domain().Max();
       // The tail piece is skipped only when the last cut lies within 1e-10 of the domain end.
-      if (Math.Abs(t_last - t_next) > 0.0000000001)
+      if (Math.Abs(t1 - t_next) > 0.0000000001)
       {
         var segment = new OnNurbsCurve();
         crv.NurbsCurve(segment, GH_Component.DocumentTolerance(), new OnInterval(t_next, t1));
