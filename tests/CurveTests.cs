@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>Group B: curves and analysis, through the components; then the rules they rest on.</summary>
+  /// <summary>Curves and analysis, through the components; then the rules they rest on.</summary>
   public class CurveTests
   {
     const string Pts = "V=0,0,0;1,2,0;3,1,0;4,3,0", Cps = "V=0,0,0;1,1,0;2,0,0;3,1,0";
@@ -136,7 +136,7 @@ namespace Tests
         "s.S = nurbs (0,0,0) to (2,0,0) length 2 domain 0 to 2; nurbs (2,0,0) to (7,0,0) length 5 domain 2 to 7; nurbs (7,0,0) to (10,0,0) length 3 domain 7 to 10");
     }
 
-    // ---- the rules the jobs rest on ----
+    // ---- the rules the objects rest on ----
 
     [Fact]
     public void ArcLengthParameterOnUnevenSpeed()

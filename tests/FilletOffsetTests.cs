@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>Group D: fillet, offset and join.</summary>
+  /// <summary>Fillet, offset and join.</summary>
   public class FilletOffsetTests
   {
     const string Corner = "pl = Component_Polyline V=0,0,0;10,0,0;10,10,0";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>The host's loading, matching and data rules that every job rests on.</summary>
+  /// <summary>The host's loading, matching and data rules that every object rests on.</summary>
   public class HostRulesTests
   {
     [Fact]

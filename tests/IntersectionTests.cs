@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>Group C jobs (intersections and regions) and the intersection rules they rest on.</summary>
+  /// <summary>Intersections and regions, and the intersection rules they rest on.</summary>
   public class IntersectionTests
   {
     const string Circle = "c = Component_CircleCNR C=0,0,0 R=2";

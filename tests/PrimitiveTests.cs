@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>Group A jobs: each primitive object solved from a definition as a user wires it.</summary>
+  /// <summary>Each primitive object solved from a definition as a user wires it.</summary>
   public class PrimitiveTests
   {
     const string Pts = "V=0,0,0;1,1,0;2,0,0;3,-1,0";

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-  /// <summary>Group E (surfaces and BReps) and Curve | Plane, solved through the example.</summary>
+  /// <summary>Surfaces and BReps, and Curve | Plane, solved through the example.</summary>
   public class SurfaceJobs
   {
     const string Line = "C=-5,5,5/15,5,5", Box = "B=box:0,0,0/10,10,10";
